@@ -1,4 +1,4 @@
-using IronAxe.Scenes.Title;
+using static IronAxe.Scenes.Title;
 
 namespace IronAxe
 {

@@ -1,3 +1,5 @@
+using System;
+
 namespace IronAxe
 {
     static class Program
@@ -5,9 +7,17 @@ namespace IronAxe
         static void Main(string[] args)
         {
             // Disposing the game after Run returns releases its graphics resources once the loop
-            // exits.
-            using (var game  = new MainGame())
-                game.Run();
+            // exits. An exception that escapes the game is shown on the crash log screen.
+            try
+            {
+                using (var game  = new MainGame())
+                    game.Run();
+            }
+            catch (Exception e)
+            {
+                using (var crash = new CrashDebugGame(e))
+                    crash.Run();
+            }
         }
     }
 }

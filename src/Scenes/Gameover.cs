@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using IronAxe.Objects;
-using IronAxe.Common;
 using IronAxe.Animations;
 using IronAxe.Scenes;
 

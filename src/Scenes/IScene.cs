@@ -4,9 +4,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using IronAxe.Objects;
 using Microsoft.Xna.Framework.Content;
-using IronAxe.Controllers;
 using Microsoft.Xna.Framework.Input;
-using IronAxe.Enum;
 using Microsoft.Xna.Framework.Media;
 
 namespace IronAxe.Scenes
