@@ -642,7 +642,7 @@ namespace IronAxe
             var enemies2_5 = new Enemies(Content, "enemy", 4, 2, 5, 0.5f, 5, 6, 275.0f, _inside_5.Platforms, enemy, pan);
             enemies2_5.AddEnemy(1552, 1652, 228.0f);
             enemies2_5.AddEnemy(1711, 1811, 208.0f);
-            var enemies3_5 = new Enemies(Content, "enemy-3", 4, 3, 8, 0.25f, 8, 9, 224.0f, _inside_4.Platforms, enemyProjectile, pan, 10);
+            var enemies3_5 = new Enemies(Content, "enemy-3", 4, 3, 8, 0.25f, 8, 9, 224.0f, _inside_5.Platforms, enemyProjectile, pan, 10);
             enemies3_5.AddEnemy(930f, SpriteEffects.FlipHorizontally);
             enemies2_5.AddEnemy(1120, 1400);
             enemies2_5.AddEnemy(2140, 2350);
@@ -1048,10 +1048,10 @@ namespace IronAxe
                 // These managers are built anew on every pass, so rooms never share enemy
                 // instances. Rooms whose remainder does not use a given manager just leave it
                 // unused.
-                var skeletons = NewSkeletonManager(_inside_a[0].Platforms, skeleton, pan);
+                var skeletons = NewSkeletonManager(_inside_a[i].Platforms, skeleton, pan);
                 skeletons.AddEnemy(1700, 2000);
 
-                var enemies2_a = NewEnemiesManager(_inside_a[0].Platforms, enemy, pan);
+                var enemies2_a = NewEnemiesManager(_inside_a[i].Platforms, enemy, pan);
                 enemies2_a.AddEnemy(2100, 2400);
 
                 var enemiesProjectiles = NewEnemiesProjectileManager(_inside_a[i].Platforms, enemyProjectile, pan);
@@ -1877,6 +1877,8 @@ namespace IronAxe
             }
             else
             {
+                LevelEdit();
+
                 // In edit mode the controllers move the most recently added platform instead of
                 // the player. If the scene has no platforms, no controller input is applied.
                 if (_scene.LevelEdit)

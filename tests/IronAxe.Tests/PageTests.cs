@@ -110,5 +110,62 @@ namespace IronAxe.Tests
                 Assert.Equal(300, level.PCSprite.Position.X);
             }
         }
+
+        [Fact]
+        public void HoldingTheRightStickEditsTheLevelsTiles()
+        {
+            using (var game = new TestGame())
+            {
+                var level = game.StartGame();
+                var tiles = level.Tiles.TilesDraw.Count;
+
+                TestGame.Hold(Buttons.RightStick);
+                game.Step();
+                Assert.True(level.LevelEdit);
+                Assert.Equal(level.PCSprite.Position, level.Tiles.Position);
+
+                TestGame.Hold(Buttons.RightStick, Buttons.DPadRight);
+                game.Step(3);
+                Assert.Equal(level.PCSprite.Position.X + 30, level.Tiles.Position.X);
+
+                var tile = level.Tiles.SourceRectangle;
+                TestGame.Hold(new Vector2(1, 0), Buttons.RightStick);
+                game.Step();
+                Assert.NotEqual(tile, level.Tiles.SourceRectangle);
+
+                TestGame.Hold(Buttons.RightStick);
+                game.Step();
+                TestGame.Hold(Buttons.RightStick, Buttons.LeftStick);
+                game.Step();
+                Assert.Equal(tiles + 1, level.Tiles.TilesDraw.Count);
+                Assert.Equal(level.Tiles.Position, level.Tiles.TilesDraw.Last().Position);
+
+                TestGame.Hold();
+                game.Step();
+                Assert.False(level.LevelEdit);
+            }
+        }
+
+        [Fact]
+        public void EveryLevelsEnemiesPatrolThatLevelsOwnPlatforms()
+        {
+            using (var game = new TestGame())
+            {
+                var levels = typeof(MainGame).GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Where(field => field.FieldType == typeof(Inside)).Select(field => (Inside)field.GetValue(game))
+                    .Concat(game.Field<Inside[]>("_inside_a"));
+
+                foreach (var level in levels)
+                {
+                    foreach (var group in new[] { "_skeletons", "_walkers", "_bowArrows" })
+                    {
+                        foreach (var enemy in TestGame.Group(level, group).Sprites.Concat(level.EnemiesProjectile.Sprites))
+                        {
+                            Assert.Same(level.Platforms, TestGame.Read(enemy, typeof(Enemy), "_platforms"));
+                        }
+                    }
+                }
+            }
+        }
     }
 }
