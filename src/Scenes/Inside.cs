@@ -130,7 +130,7 @@ namespace IronAxe.Scenes
 
             // Walk frames are in row 0, jump and attack frames in row 1, death frames in row 2;
             // rows 3 to 5 hold the mirror.
-            PCSprite = new Sprite(content, "pc", 3, 6, 3, 0.5f, 3, 5, 3, 5, new Weapon(), 6, 8, content.Load<SoundEffect>("pan"), content.Load<Texture2D>("axe"));
+            PCSprite = new Sprite(content, "pc", 3, 6, 3, 0.5f, 3, 5, 3, 5, new Weapon(), 6, 8, pan, content.Load<Texture2D>("axe"));
             _pcAttackTexture2d = content.Load<Texture2D>("pc-attack");
             Platform = new Sprite(content, "tiles", 1f);
 
