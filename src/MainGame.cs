@@ -1877,7 +1877,12 @@ namespace IronAxe
             }
             else
             {
-                LevelEdit();
+                // The editor works on a level's tiles at the player's place, so only scenes with
+                // both join it.
+                if (_scene.Tiles != null && _scene.ControlSprite != null)
+                {
+                    LevelEdit();
+                }
 
                 // In edit mode the controllers move the most recently added platform instead of
                 // the player. If the scene has no platforms, no controller input is applied.

@@ -116,6 +116,14 @@ namespace IronAxe.Tests
         {
             using (var game = new TestGame())
             {
+                // Outside a level there are no tiles to edit, and the title goes on.
+                var title = game.ToTitle();
+                TestGame.Hold(Buttons.RightStick);
+                game.Step();
+                Assert.Same(title, game.Scene);
+                Assert.False(title.LevelEdit);
+                TestGame.Hold();
+
                 var level = game.StartGame();
                 var tiles = level.Tiles.TilesDraw.Count;
 
