@@ -1069,7 +1069,7 @@ namespace IronAxe.Scenes
             var random = new Random(level);
             for (var i = 0; i < 4; i++)
             {
-                AddObjectsHorizontal(random.Next(500, 2501), random.Next(330, 371), 155);
+                AddObjectsHorizontal(random.Next(500, 2501), random.Next(340, 371), 155);
             }
         }
 

@@ -242,5 +242,34 @@ namespace IronAxe.Tests
                 Assert.NotEqual(layout, room.Platforms.Select(platform => platform.Position));
             }
         }
+
+        [Fact]
+        public void EveryGeneratedRoomsPlatformsCanBeClimbedWithOneJumpFromTheFloor()
+        {
+            using (var game = new TestGame())
+            {
+                var level = game.StartGame();
+                TestGame.ClearEnemies(level);
+                var player = level.PCSprite;
+                var highest = player.CollisionRectangle.Bottom;
+                game.Press(1, Buttons.A);
+                for (var i = 0; i < 60; i++)
+                {
+                    highest = System.Math.Min(highest, player.CollisionRectangle.Bottom);
+                    game.Step();
+                }
+
+                // After the two walls' eight pieces come the room's four platforms.
+                var rooms = Enumerable.Range(21, 30).Select(number => game.Level("_inside_" + number))
+                    .Concat(game.Field<Inside[]>("_inside_a"));
+                foreach (var room in rooms)
+                {
+                    foreach (var platform in room.Platforms.Skip(8).Take(4))
+                    {
+                        Assert.True(platform.CollisionRectangle.Top > highest, room.Name + " has a platform at " + platform.Position);
+                    }
+                }
+            }
+        }
     }
 }
