@@ -165,12 +165,9 @@ namespace IronAxe.Tests
 
                 foreach (var level in levels)
                 {
-                    foreach (var group in new[] { "_skeletons", "_walkers", "_bowArrows" })
+                    foreach (var enemy in TestGame.Groups(level).SelectMany(group => group.Sprites))
                     {
-                        foreach (var enemy in TestGame.Group(level, group).Sprites.Concat(level.EnemiesProjectile.Sprites))
-                        {
-                            Assert.Same(level.Platforms, TestGame.Read(enemy, typeof(Enemy), "_platforms"));
-                        }
+                        Assert.Same(level.Platforms, TestGame.Read(enemy, typeof(Enemy), "_platforms"));
                     }
                 }
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using IronAxe.Objects;
@@ -172,15 +173,22 @@ namespace IronAxe.Tests
         }
 
         /// <summary>
+        /// The level's four enemy groups, as the level itself goes through them.
+        /// </summary>
+        public static IEnumerable<Enemies> Groups(Inside level)
+        {
+            return (IEnumerable<Enemies>)typeof(Inside).GetMethod("EnemyGroups", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(level, null);
+        }
+
+        /// <summary>
         /// Takes every enemy out of the level, for the jobs that are not about them.
         /// </summary>
         public static void ClearEnemies(Inside level)
         {
-            foreach (var group in new[] { "_skeletons", "_walkers", "_bowArrows" })
+            foreach (var group in Groups(level))
             {
-                Group(level, group).Sprites.Clear();
+                group.Sprites.Clear();
             }
-            level.EnemiesProjectile.Sprites.Clear();
         }
 
         protected override void Dispose(bool disposing)
