@@ -1909,6 +1909,7 @@ namespace IronAxe
             {
                 NextKey = 0;
                 SetScene(_outside);
+                _outside.Reset(false);
                 StartFadeAnimation(gameTime);
             }
 
@@ -2168,6 +2169,7 @@ namespace IronAxe
             StartFade = true;
             Alpha = 1;
             FadeOut = false;
+            SceneNameTime = 0;
         }
         public bool FadeOut { get; set; }
         /// <summary>
@@ -2179,12 +2181,12 @@ namespace IronAxe
             if (Alpha == 0)
             {
                 // set the elapsed time the first time
-                if (FadeOut)
+                if (SceneNameTime == 0)
                 {
                     SceneNameTime = gameTime.TotalGameTime.TotalMilliseconds;
                 }
                 TimeSpan sceneTime = TimeSpan.FromMilliseconds(gameTime.TotalGameTime.TotalMilliseconds - SceneNameTime);
-                if (sceneTime.Milliseconds > 5000)
+                if (sceneTime.TotalMilliseconds > 5000)
                 {
                     FadeOut = false;
                     StartFade = false;

@@ -301,7 +301,7 @@ namespace IronAxe
 
             spriteBatch.DrawString(_defaultSpriteFont, "Power Gloves  =  " +
                 string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0} gold", 500), PowerGlovesBuy,
-                _game.Gloves == true ? Color.Gray : _game.Key[_buyColorIndex]);
+                _game.Gloves == true ? Color.Gray : _game.Gold < 500 ? Color.White : _game.Key[_buyColorIndex]);
 
             // Below 1000 gold only gloves can flash; matches and boots show plain white.
             if (_game.Gold < 1000)

@@ -19,8 +19,9 @@ namespace IronAxe.Animations
             {
                 // Each step also moves the source rectangle, so the frame index and the sheet
                 // position stay in step.
-                while (++currentFrame <= StartFrame+frameOffset)
+                while (currentFrame < StartFrame+frameOffset)
                 {
+                    currentFrame++;
                     sourceRectangle.X += frameWidth;
                     if (sourceRectangle.X >= texture2D.Width)
                     {

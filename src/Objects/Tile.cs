@@ -75,9 +75,9 @@ namespace IronAxe.Objects
         public Color Fade(Color fadeColor)
         {
 
-            // Lowers the given alpha by how transparent this tile is. Byte subtraction wraps below
-            // zero, for example 100 - 200 gives 156.
-            fadeColor.A -= (byte)(255-FadeColor.A);
+            // Lowers the given alpha by how transparent this tile is, stopping at zero: for
+            // example 100 - 200 gives 0.
+            fadeColor.A = (byte)MathHelper.Clamp(fadeColor.A - (255 - FadeColor.A), 0, 255);
             return fadeColor;
         }
 

@@ -409,7 +409,7 @@ namespace IronAxe.Scenes
                 // An axe is thrown only when none is already in flight and all 3 lives are held.
                 if (!sprite.Axe.Enable && (_game.LightBoots || (sprite.OnGround && !sprite.IsJumping)) && _game.Lives == 3 && !sprite.AttackAnimation.Activate)
                 {
-                    sprite.AttackAnimation.Activate = true;
+                    sprite.AttackAnimation.Activate = false;
 
                     Axe.Play();
 

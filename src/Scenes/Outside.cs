@@ -52,9 +52,13 @@ namespace IronAxe.Scenes
 
         public void Reset(bool start)
         {
-            // Only the NPC's Y is reset; its X stays where the sprite left it.
+            // The NPC walks in again from X 600, fully shown, and the completion time is taken
+            // anew on the next update.
+            NPCSprite.Position.X = 600;
             NPCSprite.Position.Y = 270;
+            NPCSprite.Alpha = 255;
             NPCSprite.Moving = true;
+            _endGameSet = false;
 
             PCSprite.Position.X = 100;
             PCSprite.Position.Y = 270;

@@ -114,9 +114,8 @@ namespace IronAxe.Scenes
             // line's width minus SecondlineOffsetPosition.X, e.g. 600 wide minus 100 puts it 500
             // pixels in.
             secondlineTextPosition.X += size.X - SecondlineOffsetPosition.X;
-            // The title-safe top is added on top of a position that already includes it from the
-            // constructor.
-            secondlineTextPosition.Y += titleSafeArea.Top + SecondlineOffsetPosition.Y;
+            // It sits one line below the first line.
+            secondlineTextPosition.Y += size.Y + SecondlineOffsetPosition.Y;
 
             spriteBatch.DrawString(DefaultSpriteFont, StorylineText, StorylineTextPosition + OffsetPosition, fadeColor);
             spriteBatch.DrawString(DefaultSpriteFont, SecondlineText, secondlineTextPosition, fadeColor);

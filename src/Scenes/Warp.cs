@@ -325,12 +325,12 @@ namespace IronAxe.Scenes
                 }
 
                 // An axe is thrown only when none is already in flight and all 3 lives are held.
-                // The player must also have Light Boots or be standing on the ground. Setting
-                // Activate here means the button must be released and pressed again before the
-                // next throw can start.
+                // The player must also have Light Boots or be standing on the ground. Clearing
+                // Activate here, as a swing does, means the button must be released and pressed
+                // again before the next swing can start.
                 if (!sprite.Axe.Enable && (_game.LightBoots || (sprite.OnGround && !sprite.IsJumping)) && _game.Lives == 3 && !sprite.AttackAnimation.Activate)
                 {
-                    sprite.AttackAnimation.Activate = true;
+                    sprite.AttackAnimation.Activate = false;
 
                     _axe.Play();
 
@@ -752,7 +752,7 @@ namespace IronAxe.Scenes
                                     break;
                                 case 1:
                                     _ghostSpriteEffect = SpriteEffects.None;
-                                    _ghostPosition.X = PCSprite.CollisionRectangle.Left - x;
+                                    _ghostPosition.X = PCSprite.CollisionRectangle.Left - x - _ghostCollisionRectangle.Width;
                                     break;
                             }
                         }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using IronAxe.Objects;
 using IronAxe.Scenes;
@@ -189,6 +190,35 @@ namespace IronAxe.Tests
 
                 game.Press(1, Buttons.Start);
                 Assert.Same(game.Field<Title>("_title"), game.Scene);
+
+                // In the full version the ending plays, and reached again it starts afresh: the
+                // NPC walks in again, shown, and the time is taken anew.
+                using (new FullVersion())
+                {
+                    var ending = game.Field<IScene>("_outside");
+                    var npc = (Sprite)ending.GetType().GetField("NPCSprite").GetValue(ending);
+                    void TakeTheEighthKey()
+                    {
+                        level = game.Enter("_inside");
+                        game.NextKey = 7;
+                        carrier.Key = true;
+                        carrier.Dead();
+                        carrier.Position = level.PCSprite.Position;
+                        game.Step(2);
+                        Assert.Same(ending, game.Scene);
+                    }
+
+                    TakeTheEighthKey();
+                    game.Step(120);
+                    Assert.True(npc.Alpha < 255);
+                    var time = (TimeSpan)TestGame.Read(ending, ending.GetType(), "_ts");
+                    game.Press(1, Buttons.Start);
+
+                    TakeTheEighthKey();
+                    Assert.Equal(255, npc.Alpha);
+                    Assert.Equal(595, npc.Position.X);
+                    Assert.True((TimeSpan)TestGame.Read(ending, ending.GetType(), "_ts") > time);
+                }
             }
         }
     }

@@ -2,6 +2,7 @@ using System.Linq;
 using IronAxe.Objects;
 using IronAxe.Scenes;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Xunit;
@@ -174,6 +175,12 @@ namespace IronAxe.Tests
                 game.Step();
                 Assert.True(game.Keys[0]);
                 Assert.Equal(1, game.NextKey);
+
+                // On Hard the ghost comes back 50 pixels from a player standing still, and on
+                // the left too it appears clear of him.
+                game.DifficultyLevel = 3;
+                game.StepUntil(() => (SpriteEffects)TestGame.Read(warp, typeof(Warp), "_ghostSpriteEffect") == SpriteEffects.None, 3000);
+                Assert.False(warp.PCSprite.DeadAnimation.Enable);
 
                 warp.PCSprite.Position.X = Inside.END - 10;
                 TestGame.Hold(Buttons.DPadRight);

@@ -184,8 +184,17 @@ namespace IronAxe.Tests
                 game.ToTitle();
                 game.Press(1, Buttons.Start);
                 game.Press(1, Buttons.A);
+                var storyline = game.Field<Storyline>("_storyline");
+
+                // The red text spans two lines: "- Iron Axe" stands below the first line.
+                game.Draw();
+                var pixels = game.Pixels();
+                var width = game.GraphicsDevice.PresentationParameters.BackBufferWidth;
+                var redRows = Enumerable.Range(0, pixels.Length).Where(i => pixels[i].R > 200 && pixels[i].G < 50).Select(i => i / width).ToList();
+                Assert.True(redRows.Max() - redRows.Min() > storyline.DefaultSpriteFont.MeasureString(storyline.StorylineText).Y);
+
                 game.Step(590);
-                Assert.Same(game.Field<Storyline>("_storyline"), game.Scene);
+                Assert.Same(storyline, game.Scene);
                 game.Step(20);
 
                 var first = game.Level("_inside");

@@ -103,9 +103,17 @@ namespace IronAxe.Tests
 
         public Color Pixel(int x, int y)
         {
+            return Pixels()[y * GraphicsDevice.PresentationParameters.BackBufferWidth + x];
+        }
+
+        /// <summary>
+        /// The drawn screen, row by row.
+        /// </summary>
+        public Color[] Pixels()
+        {
             var data = new Color[GraphicsDevice.PresentationParameters.BackBufferWidth * GraphicsDevice.PresentationParameters.BackBufferHeight];
             GraphicsDevice.GetBackBufferData(data);
-            return data[y * GraphicsDevice.PresentationParameters.BackBufferWidth + x];
+            return data;
         }
 
         /// <summary>
