@@ -68,13 +68,12 @@ namespace IronAxe.Objects
         public Enemy(Texture2D texture2d, int dimensionsX, int dimensionsY, int frames, float scale, Vector2 position, int startDeadFrame, int endDeadFrame, List<Sprite> platforms, SpriteEffects spriteEffects, int spearFrame) : this(texture2d,dimensionsX,dimensionsY,frames,scale,position,startDeadFrame,endDeadFrame,platforms,spriteEffects)
         {
             var sourceRectangle = SourceRectangle;
-            // The names are swapped: y holds the cell width and x holds the cell height.
-            var y = texture2d.Width / dimensionsX;
-            var x = texture2d.Height / dimensionsY;
+            var frameWidth = texture2d.Width / dimensionsX;
+            var frameHeight = texture2d.Height / dimensionsY;
 
             // Grid cell of spearFrame, for example 5 on a 4-wide sheet is column 1, row 1.
-            sourceRectangle.X = (spearFrame % dimensionsX) * y;
-            sourceRectangle.Y = (spearFrame / dimensionsX) * x;
+            sourceRectangle.X = (spearFrame % dimensionsX) * frameWidth;
+            sourceRectangle.Y = (spearFrame / dimensionsX) * frameHeight;
             sourceRectangle.Width = texture2d.Width / dimensionsX;
             sourceRectangle.Height = texture2d.Height / dimensionsY;
             // The spear is built here, after the chained constructor has already set its

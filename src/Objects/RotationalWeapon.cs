@@ -74,20 +74,20 @@ namespace IronAxe.Objects
         {
             SetCollisionRectangle = true;
 
-            // Rectangle is a value type, so data is a copy and the enemy's rectangle is left
-            // unchanged.
-            var data = enemy.CollisionRectangle;
+            // Rectangle is a value type, so collisionRectangle is a copy and the enemy's
+            // rectangle is left unchanged.
+            var collisionRectangle = enemy.CollisionRectangle;
             // These offsets are added to the enemy's own rectangle, so the hit area follows the
             // enemy's box rather than the drawn weapon; e.g. width grows by 95 and height shrinks
             // by 105.
             SetOffsetCollisionRectangle(true,-80, 65, 95, -105);
             var offset = GetOffsetCollisionRectangle();
-            data.X += offset.X;
-            data.Y += offset.Y;
-            data.Width += offset.Width;
-            data.Height += offset.Height;
+            collisionRectangle.X += offset.X;
+            collisionRectangle.Y += offset.Y;
+            collisionRectangle.Width += offset.Width;
+            collisionRectangle.Height += offset.Height;
 
-            CollisionRectangle = data;
+            CollisionRectangle = collisionRectangle;
         }
 
         private void ControlOffsetCollisionRectangle(ref Rectangle offsetCollisionRectangle, int step)

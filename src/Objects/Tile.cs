@@ -63,12 +63,12 @@ namespace IronAxe.Objects
             {
                 // Keeps the source width and height but moves the rectangle to the tile's world
                 // position plus its offset.
-                var y = SourceRectangle;
-                y.X = (int)Position.X + OffsetRectangle.X;
-                y.Y = (int)Position.Y + OffsetRectangle.Y;
-                y.Width += OffsetRectangle.Width;
-                y.Height += OffsetRectangle.Height;
-                return y;
+                var rectangle = SourceRectangle;
+                rectangle.X = (int)Position.X + OffsetRectangle.X;
+                rectangle.Y = (int)Position.Y + OffsetRectangle.Y;
+                rectangle.Width += OffsetRectangle.Width;
+                rectangle.Height += OffsetRectangle.Height;
+                return rectangle;
             }
         }
 
