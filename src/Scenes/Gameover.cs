@@ -44,10 +44,10 @@ namespace IronAxe.Scenes
 
         List<Sprite> _platforms = new List<Sprite>();
 
-        public Gameover(MainGame mainGame, GraphicsDevice GraphicsDevice, Color color)
+        public Gameover(MainGame mainGame, GraphicsDevice graphicsDevice, Color color)
         {
             _mainGame = mainGame;
-            _graphicsDevice = GraphicsDevice;
+            _graphicsDevice = graphicsDevice;
             _color = color;
         }
 

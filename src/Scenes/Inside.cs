@@ -679,10 +679,10 @@ namespace IronAxe.Scenes
             {
                 if (Tiles.WarpTileNumbers.Contains(tileWarp.TileNumber))
                 {
-                    var setWarp = tileWarp.CollisionRectangle;
+                    var warpRectangle = tileWarp.CollisionRectangle;
                     // Only the first 50 pixels of a warp tile trigger the warp.
-                    setWarp.Width = 50;
-                    if (setWarp.Intersects(PCSprite.CollisionRectangle) && _warp != null)
+                    warpRectangle.Width = 50;
+                    if (warpRectangle.Intersects(PCSprite.CollisionRectangle) && _warp != null)
                     {
                         WarpScene = true;
                         _goToNextScene = true;

@@ -96,14 +96,14 @@ namespace IronAxe.Scenes
 
         public void Draw(SpriteBatch spriteBatch, Rectangle titleSafeArea)
         {
-            var text = Color.White;
+            var fade = Color.White;
             // Only the alpha is changed, so with NonPremultiplied blending the texture keeps its
             // colours and just fades.
-            text.A = Alpha;
+            fade.A = Alpha;
 
             spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
 
-            spriteBatch.Draw(_studiosTexture2d, titleSafeArea, text);
+            spriteBatch.Draw(_studiosTexture2d, titleSafeArea, fade);
 
             spriteBatch.End();
         }

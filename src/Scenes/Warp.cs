@@ -80,8 +80,8 @@ namespace IronAxe.Scenes
                 // Each fog bank starts near its own 1000-pixel slot, pulled left by a random 100
                 // to 499. For example, bank 0 starts between -399 and 0, and bank 4 between 3601
                 // and 4000.
-                var nextWord = _random.Next(100, 500);
-                _fogPosition[x] = new Vector2(100 + (1000 * x) - nextWord, 225);
+                var pullLeft = _random.Next(100, 500);
+                _fogPosition[x] = new Vector2(100 + (1000 * x) - pullLeft, 225);
             }
             PCSprite = pcSprite;
             _keyTexture2d = keyTexture2d;
@@ -723,8 +723,8 @@ namespace IronAxe.Scenes
                         if (_ghostFade.A == 0)
                         {
                             _ghostFadeIn = true;
-                            var nextWord = _random.Next(0, 2);
-                            var x = 0;
+                            var side = _random.Next(0, 2);
+                            var distance = 0;
 
                             // A higher difficulty puts the ghost closer to the player: 150, 100 or
                             // 50 pixels. Any other level gives 0, which is right at the player's
@@ -732,27 +732,27 @@ namespace IronAxe.Scenes
                             switch (_game.DifficultyLevel)
                             {
                                 case 1:
-                                    x = 150;
+                                    distance = 150;
                                     break;
                                 case 2:
-                                    x = 100;
+                                    distance = 100;
                                     break;
                                 case 3:
-                                    x = 50;
+                                    distance = 50;
                                     break;
                             }
 
                             // The ghost appears on a random side. It is flipped so that it faces
                             // the player.
-                            switch (nextWord)
+                            switch (side)
                             {
                                 case 0:
                                     _ghostSpriteEffect = SpriteEffects.FlipHorizontally;
-                                    _ghostPosition.X = PCSprite.CollisionRectangle.Right + x;
+                                    _ghostPosition.X = PCSprite.CollisionRectangle.Right + distance;
                                     break;
                                 case 1:
                                     _ghostSpriteEffect = SpriteEffects.None;
-                                    _ghostPosition.X = PCSprite.CollisionRectangle.Left - x - _ghostCollisionRectangle.Width;
+                                    _ghostPosition.X = PCSprite.CollisionRectangle.Left - distance - _ghostCollisionRectangle.Width;
                                     break;
                             }
                         }
@@ -825,10 +825,10 @@ namespace IronAxe.Scenes
             {
                 if (Tiles.WarpTileNumbers.Contains(tileWarp.TileNumber))
                 {
-                    var setWarp = tileWarp.CollisionRectangle;
+                    var warpRectangle = tileWarp.CollisionRectangle;
                     // Only the first 50 pixels of a warp tile trigger the exit.
-                    setWarp.Width = 50;
-                    if (setWarp.Intersects(PCSprite.CollisionRectangle))
+                    warpRectangle.Width = 50;
+                    if (warpRectangle.Intersects(PCSprite.CollisionRectangle))
                     {
                         _goToNextScene = true;
                     }
