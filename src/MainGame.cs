@@ -530,7 +530,7 @@ namespace IronAxe
             _inside_20 = new Inside(this, GraphicsDevice, Color.LightYellow, _gameover, key);
             _inside_21 = new Inside(this, GraphicsDevice, Color.LightSalmon, _gameover, key);
             // Title shortcut to Level 3-1.
-            _title.NextJumpScene = _inside_21;
+            _title.FirstScene = _inside_21;
 
             // Level 3
 
@@ -917,8 +917,8 @@ namespace IronAxe
             enemies2_31.AddEnemy(1044f, 1144f, 277f);
             enemies2_31.AddEnemy(1395f, 1495f, 278f);
             enemies2_31.AddEnemy(2255f, 2355f, 278f);
-            var bowArrow_31 = Content.Load<Texture2D>("bow_arrow");
-            var enemies3_31 = NewBowArrowManager(_inside_31.Platforms, bowArrow_31, pan);
+            var bowArrow = Content.Load<Texture2D>("bow_arrow");
+            var enemies3_31 = NewBowArrowManager(_inside_31.Platforms, bowArrow, pan);
             AddEnemiesProjectile(enemies3_31, SpriteEffects.None);
             _inside_31.LoadContent(Content, enemies_31, enemies2_31, enemies3_31, pan);
             _inside_31.ConstructTiles(string.Empty);
@@ -933,7 +933,7 @@ namespace IronAxe
             var enemies2_32 = NewEnemiesManager(_inside_32.Platforms, enemy, pan);
             enemies2_32.AddEnemy(1893f, 1993f, 222f);
             enemies2_32.AddEnemy(1708f, 1808f, 233f);
-            var enemies3_32 = NewBowArrowManager(_inside_32.Platforms, bowArrow_31, pan);
+            var enemies3_32 = NewBowArrowManager(_inside_32.Platforms, bowArrow, pan);
             AddEnemiesProjectile(enemies3_32, SpriteEffects.None);
             _inside_32.LoadContent(Content, enemies_32, enemies2_32, enemies3_32, pan);
             _inside_32.ConstructTiles(string.Empty);
@@ -945,7 +945,7 @@ namespace IronAxe
             var enemies2_33 = NewEnemiesManager(_inside_33.Platforms, enemy, pan);
             enemies2_33.AddEnemy(1071f, 1471f, 276f);
             enemies2_33.AddEnemy(1896f, 1996f, 221f);
-            var enemies3_33 = NewBowArrowManager(_inside_33.Platforms, bowArrow_31, pan);
+            var enemies3_33 = NewBowArrowManager(_inside_33.Platforms, bowArrow, pan);
             AddEnemiesProjectile(enemies3_33, SpriteEffects.None);
             _inside_33.LoadContent(Content, enemies_33, enemies2_33, enemies3_33, pan);
             _inside_33.ConstructTiles(string.Empty);
@@ -956,7 +956,7 @@ namespace IronAxe
             enemies_34.AddEnemy(2036f, 2136f, 245f);
             var enemies2_34 = NewEnemiesManager(_inside_34.Platforms, enemy, pan);
             enemies2_34.AddEnemy(1285f, 1385f, 184f);
-            var enemies3_34 = NewBowArrowManager(_inside_34.Platforms, bowArrow_31, pan);
+            var enemies3_34 = NewBowArrowManager(_inside_34.Platforms, bowArrow, pan);
             AddEnemiesProjectile(enemies3_34, SpriteEffects.None);
             // The single bow-and-arrow enemy added by AddEnemiesProjectile carries the key. This
             // is set before LoadContent, unlike the generated rooms.
@@ -970,7 +970,7 @@ namespace IronAxe
             enemies2_35.AddEnemy(1228f, 1428f, 278f);
             enemies2_35.AddEnemy(1895f, 1995f, 222f);
             enemies2_35.AddEnemy(2199f, 2399f, 277f);
-            var enemies3_35 = NewBowArrowManager(_inside_35.Platforms, bowArrow_31, pan);
+            var enemies3_35 = NewBowArrowManager(_inside_35.Platforms, bowArrow, pan);
             AddEnemiesProjectile(enemies3_35, SpriteEffects.None);
             // Same as 4-4: the only bow enemy carries this level's key.
             enemies3_35.Sprites.First().Key = true;
@@ -981,7 +981,7 @@ namespace IronAxe
             enemies2_36.AddEnemy(1280f, 1380f, 185f);
             enemies2_36.AddEnemy(1712f, 1812f, 233f);
             enemies2_36.AddEnemy(1891f, 1991f, 222f);
-            var enemies3_36 = NewBowArrowManager(_inside_36.Platforms, bowArrow_31, pan);
+            var enemies3_36 = NewBowArrowManager(_inside_36.Platforms, bowArrow, pan);
             AddEnemiesProjectile(enemies3_36, SpriteEffects.None);
             // Level 4-6 has no skeletons; an empty group takes their place.
             _inside_36.LoadContent(Content, new Enemies(), enemies2_36, enemies3_36, pan);
@@ -992,7 +992,7 @@ namespace IronAxe
             enemies_37.AddEnemy(1067f, 1167f, 284f);
             enemies_37.AddEnemy(1647f, 1747f, 284f);
             enemies_37.AddEnemy(1893f, 1993f, 230f);
-            var enemies3_37 = NewBowArrowManager(_inside_37.Platforms, bowArrow_31, pan);
+            var enemies3_37 = NewBowArrowManager(_inside_37.Platforms, bowArrow, pan);
             AddEnemiesProjectile(enemies3_37, SpriteEffects.None);
             _inside_37.LoadContent(Content, enemies_37, new Enemies(), enemies3_37, pan);
             _inside_37.ConstructTiles(string.Empty);
@@ -1002,7 +1002,7 @@ namespace IronAxe
             enemies_38.AddEnemy(1713f, 1813f, 240f);
             enemies_38.AddEnemy(1886f, 1986f, 229f);
             enemies_38.AddEnemy(2038f, 2138f, 245f);
-            var enemies3_38 = NewBowArrowManager(_inside_38.Platforms, bowArrow_31, pan);
+            var enemies3_38 = NewBowArrowManager(_inside_38.Platforms, bowArrow, pan);
             AddEnemiesProjectile(enemies3_38, SpriteEffects.None);
             _inside_38.LoadContent(Content, enemies_38, new Enemies(), enemies3_38, pan);
             _inside_38.ConstructTiles(string.Empty);
@@ -1013,7 +1013,7 @@ namespace IronAxe
             enemies_39.AddEnemy(1644f, 1744f, 285f);
             enemies_39.AddEnemy(2204f, 2404f, 285f);
             enemies_39.AddEnemy(1881f, 1981f, 227f);
-            var enemies3_39 = NewBowArrowManager(_inside_39.Platforms, bowArrow_31, pan);
+            var enemies3_39 = NewBowArrowManager(_inside_39.Platforms, bowArrow, pan);
             AddEnemiesProjectile(enemies3_39, SpriteEffects.None);
             _inside_39.LoadContent(Content, enemies_39, new Enemies(), enemies3_39, pan);
             _inside_39.ConstructTiles(string.Empty);
@@ -1023,7 +1023,7 @@ namespace IronAxe
             var enemies2_40 = NewEnemiesManager(_inside_40.Platforms, enemy, pan);
             enemies2_40.AddEnemy(1713f, 1813f, 233f);
             enemies2_40.AddEnemy(1894f, 1994f, 222f);
-            var enemies3_40 = NewBowArrowManager(_inside_40.Platforms, bowArrow_31, pan);
+            var enemies3_40 = NewBowArrowManager(_inside_40.Platforms, bowArrow, pan);
             AddEnemiesProjectile(enemies3_40, SpriteEffects.None);
             _inside_40.LoadContent(Content, enemies_40, enemies2_40, enemies3_40, pan);
             _inside_40.ConstructTiles(string.Empty);
@@ -1057,7 +1057,7 @@ namespace IronAxe
                 var enemiesProjectiles = NewEnemiesProjectileManager(_inside_a[i].Platforms, enemyProjectile, pan);
                 enemiesProjectiles.AddEnemy(1400f, SpriteEffects.FlipHorizontally);
 
-                var bowArrows = NewBowArrowManager(_inside_a[i].Platforms, bowArrow_31, pan);
+                var bowArrows = NewBowArrowManager(_inside_a[i].Platforms, bowArrow, pan);
                 bowArrows.AddEnemy(900f, SpriteEffects.None);
 
                 // The room layout repeats every 16 indices. Each remainder from 0 to 15 picks
@@ -1204,11 +1204,11 @@ namespace IronAxe
 
             // The confirm dialog's button areas, in screen pixels at 280, 210 and 465, 210, each
             // 70 by 80.
-            Rectangle titleSafeArea = new Rectangle(280, 210, 70, 80);
-            Rectangle exitButton = new Rectangle(465, 210, 70, 80);
+            Rectangle yesButton = new Rectangle(280, 210, 70, 80);
+            Rectangle noButton = new Rectangle(465, 210, 70, 80);
             _exitConfirmation = new ExitConfirmation(Content.Load<Texture2D>("exit_confirm"),
-                                exitButton, // exit_confirm sprite x = 465, y = 210, w = 70, h=80
-                                _inside.OutlineTexture2D, _inside.DefaultSpriteFont, titleSafeArea, exitButton, this);
+                                noButton, // exit_confirm sprite x = 465, y = 210, w = 70, h=80
+                                _inside.OutlineTexture2D, _inside.DefaultSpriteFont, yesButton, noButton, this);
             _showControls = new ShowScreen(Content.Load<Texture2D>("xbox_controller"), this);
             var powerGlove = Content.Load<Texture2D>("powergloves");
             var matches = Content.Load<Texture2D>("matches");

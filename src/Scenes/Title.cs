@@ -27,7 +27,7 @@ namespace IronAxe.Scenes
         private SoundEffect _pickup;
         private Texture2D _cloudTexture2d;
         private Sprite _pc;
-        public Inside NextJumpScene;
+        public Inside FirstScene;
         public Inside SecondScene;
         public Inside ThirdScene;
         public Inside FourthScene;
@@ -90,7 +90,7 @@ namespace IronAxe.Scenes
             Control.Up
         });
 
-        private Cheat _jumpToNextScene = new Cheat(new[]
+        private Cheat _jumpToFirstScene = new Cheat(new[]
         {
           Control.Right,    Control.Left,   Control.Up,     Control.Down,
           Control.Down,     Control.Up,     Control.Left,   Control.Right,
@@ -563,7 +563,7 @@ namespace IronAxe.Scenes
         private void CheckCheatCode(Control control)
         {
             CheckCheatCode(_allCheats, control);
-            CheckCheatCode(_jumpToNextScene, control);
+            CheckCheatCode(_jumpToFirstScene, control);
             CheckCheatCode(_jumpToSecondScene, control);
             CheckCheatCode(_jumpToThirdScene, control);
             CheckCheatCode(_jumpToFourthScene, control);
@@ -599,13 +599,13 @@ namespace IronAxe.Scenes
                             _game.Matches = true;
                             _game.LightBoots = true;
                         }
-                        else if (cheat == _jumpToNextScene)
+                        else if (cheat == _jumpToFirstScene)
                         {
-                            _jumpToNextScene.CodeIndex = 0;
+                            _jumpToFirstScene.CodeIndex = 0;
                             _pickup.Play();
                             // The jump codes only change which scene NextScene will switch to. The
                             // player still picks a difficulty to start.
-                            SetNextScene(NextJumpScene);
+                            SetNextScene(FirstScene);
                         }
                         else if (cheat == _jumpToSecondScene)
                         {
@@ -680,12 +680,12 @@ namespace IronAxe.Scenes
             var textBuy = "Buy Game";
             var textExit = "Exit Game";
 
-            var startGametextPositionX = StartGamePosition;
+            var startGameTextPosition = StartGamePosition;
             // The longer cheat label is shifted 35 pixels left in the main menu only. The
             // difficulty labels keep the unshifted position.
             if (_game.Cheat && !_difficultySelection)
             {
-                startGametextPositionX.X -= 35;
+                startGameTextPosition.X -= 35;
             }
 
             // The same three text slots are reused for Easy, Medium and Hard. The highlighted
@@ -724,7 +724,7 @@ namespace IronAxe.Scenes
 
                 BuyGamePosition.X = 340;
                 ExitGamePosition.X = 340;
-                spriteBatch.DrawString(DefaultSpriteFont, textStart, startGametextPositionX, _fadeColorStartGame);
+                spriteBatch.DrawString(DefaultSpriteFont, textStart, startGameTextPosition, _fadeColorStartGame);
 
                 if (Guide.IsTrialMode)
                 {
