@@ -124,15 +124,14 @@ namespace IronAxe.Objects
             {
                 Reverse(false);
             }
-            var i = 0;
             // Step one pixel in the facing direction: -1 when reversed, +1 otherwise.
-            i = GetReverse() ? -1: 1;
-            collisionRectangle.X += i;
+            var step = GetReverse() ? -1 : 1;
+            collisionRectangle.X += step;
             // Tests the rectangle one pixel ahead, so the enemy turns before it overlaps a
             // platform.
             if(CanMove(collisionRectangle, _platforms))
             {
-                Update(gameTime,i, 0,true, tiles);
+                Update(gameTime,step, 0,true, tiles);
             }
             else
             {

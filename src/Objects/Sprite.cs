@@ -87,7 +87,7 @@ namespace IronAxe.Objects
             {
                 if (_damaged)
                 {
-                    Lives = (int)MathHelper.Clamp(Lives - 1, 0, 10);
+                    Lives = MathHelper.Clamp(Lives - 1, 0, 10);
                 }
                 _damaged = value;
             }

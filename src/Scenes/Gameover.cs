@@ -167,7 +167,7 @@ namespace IronAxe.Scenes
             // The background is tinted with the colour given to the constructor.
             spriteBatch.Draw(_bg, titleSafeArea, null, _color, 0.0f, Vector2.Zero, SpriteEffects.None, 1);
 
-            spriteBatch.Draw(_torch.Texture2D, _torch.Position, new Rectangle?(_torch.SourceRectangle),
+            spriteBatch.Draw(_torch.Texture2D, _torch.Position, _torch.SourceRectangle,
                 Color.White, 0.0f, Vector2.Zero, _torch.Scale, SpriteEffects.None, 0.0f);
 
             spriteBatch.End();

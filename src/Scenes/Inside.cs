@@ -769,7 +769,7 @@ namespace IronAxe.Scenes
                 TorchNoFire.CollisionRectangle.Intersects(PCSprite.CollisionRectangle))
             {
                 TorchNoFire.Obtained = true;
-                _game.Lives = (int)MathHelper.Clamp(_game.Lives + 1, 0, 3);
+                _game.Lives = MathHelper.Clamp(_game.Lives + 1, 0, 3);
                 Pickup.Play();
             }
         }
@@ -787,7 +787,7 @@ namespace IronAxe.Scenes
             spriteControl.Dead();
             // Lives stay within 0 to 3. With Cheat set the subtraction is 0, so the death
             // animation still plays but no life is lost.
-            _game.Lives = (int)MathHelper.Clamp(_game.Lives - (_game.Cheat ? 0 : 1), 0, 3);
+            _game.Lives = MathHelper.Clamp(_game.Lives - (_game.Cheat ? 0 : 1), 0, 3);
         }
 
         void UpdateCamera(Sprite sprite)

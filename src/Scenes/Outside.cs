@@ -77,7 +77,7 @@ namespace IronAxe.Scenes
             _bg = content.Load<Texture2D>(_bgTextureName);
 
             NPCSprite = new Sprite(content, "npc", 3, 2, 5, 0.5f);
-            PCSprite = new Sprite(content, "pc", 3, 2, 6, 0.5f); ;
+            PCSprite = new Sprite(content, "pc", 3, 2, 6, 0.5f);
 
             DefaultSpriteFont = content.Load<SpriteFont>("Default");
 

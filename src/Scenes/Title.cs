@@ -668,7 +668,7 @@ namespace IronAxe.Scenes
             var fade = Color.White;
             // The background and clouds share the fade alpha. Because the alpha tops out at 254,
             // they never quite reach full opacity.
-            fade.A = (byte)_alpha;
+            fade.A = _alpha;
 
             spriteBatch.Draw(_titleBG, titleSafeArea,
                          null, fade,

@@ -858,7 +858,7 @@ public bool ExitConfirm
             spriteControl.Dead();
             // Lives stay within 0 to 3. With Cheat set the subtraction is 0, so the death
             // animation still plays but no life is lost.
-            _game.Lives = (int)MathHelper.Clamp(_game.Lives - (_game.Cheat ? 0 : 1), 0, 3);
+            _game.Lives = MathHelper.Clamp(_game.Lives - (_game.Cheat ? 0 : 1), 0, 3);
         }
 
         void UpdateCamera(Sprite sprite)
@@ -952,7 +952,6 @@ public bool ExitConfirm
                 }
             }
 
-            var last = Tiles.TilesDraw.Last();
             Tiles.DrawTiles(spriteBatch, fadeWhite, fadeWhite);
 
             spriteBatch.End();
