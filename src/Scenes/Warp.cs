@@ -505,9 +505,9 @@ namespace IronAxe.Scenes
                 if (Alpha == 0)
                 {
                     // The reset clears the latch and the camera before control passes on. The
-                    // other scene's player is placed at 2700, where this passage leads.
+                    // other scene's player is placed at its end, where this passage leads.
                     Reset(false);
-                    this.Inside.PCSprite.Position.X = 2700;
+                    this.Inside.PCSprite.Position.X = Inside.END;
                     this.Inside.WarpScene = false;
                     _game.SetScene(this.Inside);
                     _game.StartFadeAnimation(gameTime);
