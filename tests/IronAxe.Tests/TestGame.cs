@@ -189,7 +189,7 @@ namespace IronAxe.Tests
         }
 
         /// <summary>
-        /// Takes every enemy out of the level, for the jobs that are not about them.
+        /// Takes every enemy out of the level, for the tests that are not about them.
         /// </summary>
         public static void ClearEnemies(Inside level)
         {
