@@ -74,8 +74,8 @@ namespace IronAxe.Objects
             // Grid cell of spearFrame, for example 5 on a 4-wide sheet is column 1, row 1.
             sourceRectangle.X = (spearFrame % dimensionsX) * frameWidth;
             sourceRectangle.Y = (spearFrame / dimensionsX) * frameHeight;
-            sourceRectangle.Width = texture2d.Width / dimensionsX;
-            sourceRectangle.Height = texture2d.Height / dimensionsY;
+            sourceRectangle.Width = frameWidth;
+            sourceRectangle.Height = frameHeight;
             // The spear is built here, after the chained constructor has already set its
             // placeholder Spear.
             Spear = new Spear(CollisionRectangle, texture2d, -3,scale,sourceRectangle,spriteEffects,new Rectangle(0,30,-40,-100));
